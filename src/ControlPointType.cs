@@ -1,0 +1,7 @@
+public enum ControlPointType
+{
+	move,
+	delete,
+	add,
+	select
+}

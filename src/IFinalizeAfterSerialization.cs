@@ -1,0 +1,4 @@
+public interface IFinalizeAfterSerialization
+{
+	void FinalizeAfterSerialization();
+}
