@@ -30,9 +30,9 @@ namespace UnityEngine
 
 		public static string GetString(string key) => PlayerPrefs.Values.TryGetValue(key, out string value) ? value : "";
 
-		public static int GetInt(string key) => PlayerPrefs.Values.ContainsKey(key) ? int.Parse(PlayerPrefs.values[key], CultureInfo.InvariantCulture) : 0;
+		public static int GetInt(string key) => PlayerPrefs.Values.TryGetValue(key, out string value) ? int.Parse(value, CultureInfo.InvariantCulture) : 0;
 
-		public static float GetFloat(string key) => PlayerPrefs.Values.ContainsKey(key) ? float.Parse(PlayerPrefs.values[key], CultureInfo.InvariantCulture) : 0f;
+		public static float GetFloat(string key) => PlayerPrefs.Values.TryGetValue(key, out string value) ? float.Parse(value, CultureInfo.InvariantCulture) : 0f;
 
 		public static void SetString(string key, string value)
 		{
