@@ -51,9 +51,13 @@ public static class Program
 		for (int level = 1; level <= Blackboard.settings.levelCount; level++)
 		{
 			Console.WriteLine("level " + level + " global top ten:");
-			for (int place = 1; place <= 10 && ScoreClientCommunication.GetGlobalScore(level, place).time >= 0.001f; place++)
+			for (int place = 1; place <= 10; place++)
 			{
-				Console.WriteLine("  " + place + ". " + ScoreClientCommunication.GetGlobalScore(level, place).name + " " + ScoreClientCommunication.GetGlobalScore(level, place).time);
+				ScoreEntry entry = ScoreClientCommunication.GetGlobalScore(level, place);
+				if (entry.time >= 0.001f)
+				{
+					Console.WriteLine("  " + place + ". " + entry.name + " " + entry.time);
+				}
 			}
 		}
 	}
