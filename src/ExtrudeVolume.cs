@@ -32,9 +32,9 @@ public class ExtrudeVolume : MonoBehaviour
 	public void Extrude()
 	{
 		Mesh sharedMesh = this.mf.sharedMesh;
-		Vector3[] array = new Vector3[sharedMesh.vertices.Length * (2 + this.extrusionDirections.Count - 1)];
+		Vector3[] array = new Vector3[sharedMesh.vertices.Length * 2];
 		Vector2[] array2 = new Vector2[array.Length];
-		int[] array3 = new int[sharedMesh.triangles.Length * 2 + sharedMesh.vertices.Length * 2 * 3 * this.extrusionDirections.Count];
+		int[] array3 = new int[sharedMesh.triangles.Length * 2 + sharedMesh.vertices.Length * 2 * 3];
 		for (int i = 0; i < sharedMesh.vertices.Length; i++)
 		{
 			array[i] = sharedMesh.vertices[i];

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Security.Cryptography;
 using UnityEngine;
@@ -134,7 +135,7 @@ public class ScoreClientCommunication : MonoBehaviour
 		{
 			this.LoadLocalScores();
 		}
-		if (ScoreClientCommunication.MinutesOfCurrentYear - this.lastTimeUpdated > Blackboard.settings.updateCheckIntervalMinutes)
+		if (ScoreClientCommunication.MinutesOfCurrentYear - this.lastTimeUpdated > Blackboard.settings.updateCheckIntervalMinutes || ScoreClientCommunication.MinutesOfCurrentYear - this.lastTimeUpdated < 0)
 		{
 			this.lastTimeUpdated = ScoreClientCommunication.MinutesOfCurrentYear;
 			this.CheckForUpdates();
@@ -249,9 +250,9 @@ public class ScoreClientCommunication : MonoBehaviour
 		}
 		WWWForm wWWForm = new WWWForm();
 		wWWForm.AddField("name", score.name);
-		wWWForm.AddField("score", score.time.ToString());
+		wWWForm.AddField("score", score.time.ToString(CultureInfo.InvariantCulture));
 		wWWForm.AddField("level", score.level);
-		wWWForm.AddField("hash", ScoreClientCommunication.CalculateHash(score.name, score.time.ToString(), score.level));
+		wWWForm.AddField("hash", ScoreClientCommunication.CalculateHash(score.name, score.time.ToString(CultureInfo.InvariantCulture), score.level));
 		this.scoreSent = new WWW("http://scores.example/functions/frack_grenade_-_sql-connection.php", wWWForm);
 	}
 
@@ -300,10 +301,10 @@ public class ScoreClientCommunication : MonoBehaviour
 		}
 		WWWForm wWWForm = new WWWForm();
 		wWWForm.AddField("name", playerName);
-		wWWForm.AddField("score", time.ToString());
+		wWWForm.AddField("score", time.ToString(CultureInfo.InvariantCulture));
 		wWWForm.AddField("level", level);
 		wWWForm.AddField("run", run);
-		wWWForm.AddField("hash", ScoreClientCommunication.CalculateHash(playerName, time.ToString(), level));
+		wWWForm.AddField("hash", ScoreClientCommunication.CalculateHash(playerName, time.ToString(CultureInfo.InvariantCulture), level));
 		return new WWW("http://scores.example/functions/frack_grenade_-_sql-connection.php", wWWForm);
 	}
 
@@ -378,7 +379,7 @@ public class ScoreClientCommunication : MonoBehaviour
 				{
 					string value = matchCollection[0].Groups[1].Value;
 					float num = 0f;
-					float.TryParse(matchCollection[0].Groups[2].Value, out num);
+					float.TryParse(matchCollection[0].Groups[2].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out num);
 					int num2 = 0;
 					int.TryParse(matchCollection[0].Groups[3].Value, out num2);
 					ScoreClientCommunication.SetGlobalScore(i, new ScoreEntry(value, num, num2, matchCollection[0].Groups[4].Value, null));

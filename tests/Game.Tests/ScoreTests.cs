@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -114,6 +115,8 @@ public class ScoreTests : IClassFixture<ScoreServerFixture>
 	[Fact]
 	public void SentRunIsListedByTheServerAndInvalidParametersThrow()
 	{
+		// A player whose culture writes a comma for the decimal point.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		ScoreTests.Send("Runner", 12.5f, 5, "<run/>");
 		ScoreTests.RunFramesUntil(() => this.scoring.doneReceivingGlobalScores);
 		Assert.Equal(("Runner", 12.5f), (ScoreClientCommunication.GetGlobalScore(5, 1).name, ScoreClientCommunication.GetGlobalScore(5, 1).time));
