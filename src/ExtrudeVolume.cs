@@ -32,47 +32,47 @@ public class ExtrudeVolume : MonoBehaviour
 	public void Extrude()
 	{
 		Mesh sharedMesh = this.mf.sharedMesh;
-		Vector3[] array = new Vector3[sharedMesh.vertices.Length * 2];
-		Vector2[] array2 = new Vector2[array.Length];
-		int[] array3 = new int[sharedMesh.triangles.Length * 2 + sharedMesh.vertices.Length * 2 * 3];
+		Vector3[] vertices = new Vector3[sharedMesh.vertices.Length * 2];
+		Vector2[] uvs = new Vector2[vertices.Length];
+		int[] triangles = new int[sharedMesh.triangles.Length * 2 + sharedMesh.vertices.Length * 2 * 3];
 		for (int i = 0; i < sharedMesh.vertices.Length; i++)
 		{
-			array[i] = sharedMesh.vertices[i];
-			array[i + sharedMesh.vertices.Length] = sharedMesh.vertices[i] + this.extrusionDirection;
-			Vector2 vector2 = sharedMesh.uv[i];
-			array2[i + sharedMesh.uv.Length] = vector2;
-			array2[i] = vector2;
+			vertices[i] = sharedMesh.vertices[i];
+			vertices[i + sharedMesh.vertices.Length] = sharedMesh.vertices[i] + this.extrusionDirection;
+			Vector2 uv = sharedMesh.uv[i];
+			uvs[i + sharedMesh.uv.Length] = uv;
+			uvs[i] = uv;
 		}
 		for (int i = 0; i < sharedMesh.triangles.Length; i++)
 		{
-			array3[i] = sharedMesh.triangles[i];
-			array3[sharedMesh.triangles.Length + (1 + i / 3) * 3 - i % 3 - 1] = sharedMesh.triangles[i] + sharedMesh.vertices.Length;
+			triangles[i] = sharedMesh.triangles[i];
+			triangles[sharedMesh.triangles.Length + (1 + i / 3) * 3 - i % 3 - 1] = sharedMesh.triangles[i] + sharedMesh.vertices.Length;
 		}
 		for (int i = 0; i < sharedMesh.vertices.Length; i++)
 		{
-			int num = i * 6 + sharedMesh.triangles.Length * 2;
+			int wallStart = i * 6 + sharedMesh.triangles.Length * 2;
 			if (this.inverse)
 			{
-				array3[num] = i % sharedMesh.vertices.Length;
-				array3[num + 1] = (i + 1) % sharedMesh.vertices.Length;
-				array3[num + 2] = (i + 1) % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
-				array3[num + 3] = i % sharedMesh.vertices.Length;
-				array3[num + 4] = (i + 1) % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
-				array3[num + 5] = i % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
+				triangles[wallStart] = i % sharedMesh.vertices.Length;
+				triangles[wallStart + 1] = (i + 1) % sharedMesh.vertices.Length;
+				triangles[wallStart + 2] = (i + 1) % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
+				triangles[wallStart + 3] = i % sharedMesh.vertices.Length;
+				triangles[wallStart + 4] = (i + 1) % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
+				triangles[wallStart + 5] = i % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
 			}
 			else
 			{
-				array3[num] = (i + 1) % sharedMesh.vertices.Length;
-				array3[num + 1] = i % sharedMesh.vertices.Length;
-				array3[num + 2] = (i + 1) % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
-				array3[num + 3] = i % sharedMesh.vertices.Length;
-				array3[num + 4] = i % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
-				array3[num + 5] = (i + 1) % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
+				triangles[wallStart] = (i + 1) % sharedMesh.vertices.Length;
+				triangles[wallStart + 1] = i % sharedMesh.vertices.Length;
+				triangles[wallStart + 2] = (i + 1) % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
+				triangles[wallStart + 3] = i % sharedMesh.vertices.Length;
+				triangles[wallStart + 4] = i % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
+				triangles[wallStart + 5] = (i + 1) % sharedMesh.vertices.Length + sharedMesh.vertices.Length;
 			}
 		}
-		sharedMesh.vertices = array;
-		sharedMesh.uv = array2;
-		sharedMesh.triangles = array3;
+		sharedMesh.vertices = vertices;
+		sharedMesh.uv = uvs;
+		sharedMesh.triangles = triangles;
 		sharedMesh.RecalculateNormals();
 		sharedMesh.RecalculateBounds();
 	}
