@@ -8,40 +8,39 @@ public class Triangulate
 	private float Area(List<Vector3> contour)
 	{
 		int count = contour.Count;
-		float num = 0f;
+		float area = 0f;
 		int i = count - 1;
 		int j = 0;
 		while (j < count)
 		{
-			num += contour[i].x * contour[j].y - contour[j].x * contour[i].y;
+			area += contour[i].x * contour[j].y - contour[j].x * contour[i].y;
 			i = j++;
 		}
-		return num * 0.5f;
+		return area * 0.5f;
 	}
 
 	private bool InsideTriangle(float Ax, float Ay, float Bx, float By, float Cx, float Cy, float Px, float Py)
 	{
-		float num = Cx - Bx;
-		float num2 = Cy - By;
-		float num3 = Ax - Cx;
-		float num4 = Ay - Cy;
-		float num5 = Bx - Ax;
-		float num6 = By - Ay;
-		float num7 = Px - Ax;
-		float num8 = Py - Ay;
-		float num9 = Px - Bx;
-		float num10 = Py - By;
-		float num11 = Px - Cx;
-		float num12 = Py - Cy;
-		float num13 = num * num10 - num2 * num9;
-		float num14 = num5 * num8 - num6 * num7;
-		float num15 = num3 * num12 - num4 * num11;
-		return num13 >= 0f && num15 >= 0f && num14 >= 0f;
+		float bcX = Cx - Bx;
+		float bcY = Cy - By;
+		float caX = Ax - Cx;
+		float caY = Ay - Cy;
+		float abX = Bx - Ax;
+		float abY = By - Ay;
+		float apX = Px - Ax;
+		float apY = Py - Ay;
+		float bpX = Px - Bx;
+		float bpY = Py - By;
+		float cpX = Px - Cx;
+		float cpY = Py - Cy;
+		float bcCrossBp = bcX * bpY - bcY * bpX;
+		float abCrossAp = abX * apY - abY * apX;
+		float caCrossCp = caX * cpY - caY * cpX;
+		return bcCrossBp >= 0f && caCrossCp >= 0f && abCrossAp >= 0f;
 	}
 
 	private bool Snip(List<Vector3> contour, int u, int v, int w, int n, int[] V)
 	{
-		int num = 0;
 		float ax = contour[V[u]].x;
 		float ay = contour[V[u]].y;
 		float bx = contour[V[v]].x;
@@ -52,12 +51,12 @@ public class Triangulate
 		{
 			return false;
 		}
-		for (num = 0; num < n; num++)
+		for (int p = 0; p < n; p++)
 		{
-			if (num != u && num != v && num != w)
+			if (p != u && p != v && p != w)
 			{
-				float px = contour[V[num]].x;
-				float py = contour[V[num]].y;
+				float px = contour[V[p]].x;
+				float py = contour[V[p]].y;
 				if (this.InsideTriangle(ax, ay, bx, by, cx, cy, px, py))
 				{
 					return false;
@@ -74,72 +73,72 @@ public class Triangulate
 		{
 			return false;
 		}
-		int[] array = new int[count];
+		int[] indices = new int[count];
 		if (0f < this.Area(contour))
 		{
 			for (int i = 0; i < count; i++)
 			{
-				array[i] = i;
+				indices[i] = i;
 			}
 		}
 		else
 		{
 			for (int i = 0; i < count; i++)
 			{
-				array[i] = count - 1 - i;
+				indices[i] = count - 1 - i;
 			}
 		}
-		int num = count;
-		int num2 = 2 * num;
-		int num3 = 0;
-		int num4 = num - 1;
-		while (num > 2)
+		int remaining = count;
+		int attemptsLeft = 2 * remaining;
+		int triangleCount = 0;
+		int current = remaining - 1;
+		while (remaining > 2)
 		{
-			if (0 >= num2--)
+			if (0 >= attemptsLeft--)
 			{
 				return false;
 			}
-			int num5 = num4;
-			if (num <= num5)
+			int previous = current;
+			if (remaining <= previous)
 			{
-				num5 = 0;
+				previous = 0;
 			}
-			num4 = num5 + 1;
-			if (num <= num4)
+			current = previous + 1;
+			if (remaining <= current)
 			{
-				num4 = 0;
+				current = 0;
 			}
-			int num6 = num4 + 1;
-			if (num <= num6)
+			int next = current + 1;
+			if (remaining <= next)
 			{
-				num6 = 0;
+				next = 0;
 			}
-			if (this.Snip(contour, num5, num4, num6, num, array))
+			if (this.Snip(contour, previous, current, next, remaining, indices))
 			{
-				int num7 = array[num5];
-				int num8 = array[num4];
-				int num9 = array[num6];
+				int previousIndex = indices[previous];
+				int currentIndex = indices[current];
+				int nextIndex = indices[next];
 				if (result != null)
 				{
-					result.Add(contour[num7]);
-					result.Add(contour[num8]);
-					result.Add(contour[num9]);
+					result.Add(contour[previousIndex]);
+					result.Add(contour[currentIndex]);
+					result.Add(contour[nextIndex]);
 				}
 				if (resultTris != null)
 				{
-					resultTris.Add(num9);
-					resultTris.Add(num8);
-					resultTris.Add(num7);
+					resultTris.Add(nextIndex);
+					resultTris.Add(currentIndex);
+					resultTris.Add(previousIndex);
 				}
-				num3++;
-				int j = num4;
-				for (int k = num4 + 1; k < num; k++)
+				triangleCount++;
+				int j = current;
+				for (int k = current + 1; k < remaining; k++)
 				{
-					array[j] = array[k];
+					indices[j] = indices[k];
 					j++;
 				}
-				num--;
-				num2 = 2 * num;
+				remaining--;
+				attemptsLeft = 2 * remaining;
 			}
 		}
 		return true;
