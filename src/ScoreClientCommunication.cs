@@ -85,8 +85,8 @@ public class ScoreClientCommunication : MonoBehaviour
 		get
 		{
 			DateTime now = DateTime.Now;
-			DateTime other = new DateTime(DateTime.Now.Year, 1, 1);
-			return (int)((now - other).TotalMinutes);
+			DateTime startOfYear = new DateTime(DateTime.Now.Year, 1, 1);
+			return (int)(now - startOfYear).TotalMinutes;
 		}
 	}
 
@@ -95,8 +95,8 @@ public class ScoreClientCommunication : MonoBehaviour
 		get
 		{
 			DateTime now = DateTime.Now;
-			DateTime other = new DateTime(DateTime.Now.Year, 1, 1);
-			return (int)((now - other).TotalSeconds);
+			DateTime startOfYear = new DateTime(DateTime.Now.Year, 1, 1);
+			return (int)(now - startOfYear).TotalSeconds;
 		}
 	}
 
@@ -175,10 +175,10 @@ public class ScoreClientCommunication : MonoBehaviour
 	{
 		if (ScoreClientCommunication.WwwVersionNumber != null && ScoreClientCommunication.WwwVersionNumber.isDone)
 		{
-			int num;
-			if (int.TryParse(ScoreClientCommunication.WwwVersionNumber.text.Trim(), out num))
+			int version;
+			if (int.TryParse(ScoreClientCommunication.WwwVersionNumber.text.Trim(), out version))
 			{
-				this.versionOnServer = num;
+				this.versionOnServer = version;
 			}
 			ScoreClientCommunication.WwwVersionNumber = null;
 		}
@@ -204,13 +204,13 @@ public class ScoreClientCommunication : MonoBehaviour
 
 	public static string CalculateMD5Hash(string input)
 	{
-		MD5 mD = MD5.Create();
+		MD5 md5 = MD5.Create();
 		byte[] bytes = Encoding.UTF8.GetBytes(input);
-		byte[] array = mD.ComputeHash(bytes);
+		byte[] hash = md5.ComputeHash(bytes);
 		StringBuilder stringBuilder = new StringBuilder();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < hash.Length; i++)
 		{
-			stringBuilder.Append(array[i].ToString("x2"));
+			stringBuilder.Append(hash[i].ToString("x2"));
 		}
 		return stringBuilder.ToString();
 	}
@@ -248,24 +248,24 @@ public class ScoreClientCommunication : MonoBehaviour
 		{
 			score.name = "Mysterio";
 		}
-		WWWForm wWWForm = new WWWForm();
-		wWWForm.AddField("name", score.name);
-		wWWForm.AddField("score", score.time.ToString(CultureInfo.InvariantCulture));
-		wWWForm.AddField("level", score.level);
-		wWWForm.AddField("hash", ScoreClientCommunication.CalculateHash(score.name, score.time.ToString(CultureInfo.InvariantCulture), score.level));
-		this.scoreSent = new WWW("http://scores.example/functions/frack_grenade_-_sql-connection.php", wWWForm);
+		WWWForm form = new WWWForm();
+		form.AddField("name", score.name);
+		form.AddField("score", score.time.ToString(CultureInfo.InvariantCulture));
+		form.AddField("level", score.level);
+		form.AddField("hash", ScoreClientCommunication.CalculateHash(score.name, score.time.ToString(CultureInfo.InvariantCulture), score.level));
+		this.scoreSent = new WWW("http://scores.example/functions/frack_grenade_-_sql-connection.php", form);
 	}
 
 	private void StartFetchingHighScores(int level)
 	{
-		WWWForm wWWForm = new WWWForm();
+		WWWForm form = new WWWForm();
 		string randomName = this.GenerateRandomName(20);
-		string randomName2 = this.GenerateRandomName(10);
-		wWWForm.AddField("name", randomName);
-		wWWForm.AddField("score", randomName2);
-		wWWForm.AddField("level", level);
-		wWWForm.AddField("hash", ScoreClientCommunication.CalculateHash(randomName, randomName2, level));
-		ScoreClientCommunication.scoresGet = new WWW("http://scores.example/functions/frack_grenade_-_sql-get-scores.php", wWWForm);
+		string randomScore = this.GenerateRandomName(10);
+		form.AddField("name", randomName);
+		form.AddField("score", randomScore);
+		form.AddField("level", level);
+		form.AddField("hash", ScoreClientCommunication.CalculateHash(randomName, randomScore, level));
+		ScoreClientCommunication.scoresGet = new WWW("http://scores.example/functions/frack_grenade_-_sql-get-scores.php", form);
 	}
 
 	public static WWW FetchGhostRun(string filename)
@@ -299,13 +299,13 @@ public class ScoreClientCommunication : MonoBehaviour
 		{
 			playerName = "Mysterio";
 		}
-		WWWForm wWWForm = new WWWForm();
-		wWWForm.AddField("name", playerName);
-		wWWForm.AddField("score", time.ToString(CultureInfo.InvariantCulture));
-		wWWForm.AddField("level", level);
-		wWWForm.AddField("run", run);
-		wWWForm.AddField("hash", ScoreClientCommunication.CalculateHash(playerName, time.ToString(CultureInfo.InvariantCulture), level));
-		return new WWW("http://scores.example/functions/frack_grenade_-_sql-connection.php", wWWForm);
+		WWWForm form = new WWWForm();
+		form.AddField("name", playerName);
+		form.AddField("score", time.ToString(CultureInfo.InvariantCulture));
+		form.AddField("level", level);
+		form.AddField("run", run);
+		form.AddField("hash", ScoreClientCommunication.CalculateHash(playerName, time.ToString(CultureInfo.InvariantCulture), level));
+		return new WWW("http://scores.example/functions/frack_grenade_-_sql-connection.php", form);
 	}
 
 	private void StartSendingRun(string name, float time, int level, string run)
@@ -365,24 +365,24 @@ public class ScoreClientCommunication : MonoBehaviour
 			Debug.LogError(scoreText);
 			return;
 		}
-		string[] array = scoreText.Split(new char[]
+		string[] lines = scoreText.Split(new char[]
 		{
 			'\n'
 		}, StringSplitOptions.RemoveEmptyEntries);
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < lines.Length; i++)
 		{
-			string input = array[i];
-			if (!(input == "OK"))
+			string line = lines[i];
+			if (line != "OK")
 			{
-				MatchCollection matchCollection = this.scoreParse.Matches(input);
+				MatchCollection matchCollection = this.scoreParse.Matches(line);
 				if (matchCollection.Count == 1)
 				{
-					string value = matchCollection[0].Groups[1].Value;
-					float num = 0f;
-					float.TryParse(matchCollection[0].Groups[2].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out num);
-					int num2 = 0;
-					int.TryParse(matchCollection[0].Groups[3].Value, out num2);
-					ScoreClientCommunication.SetGlobalScore(i, new ScoreEntry(value, num, num2, matchCollection[0].Groups[4].Value, null));
+					string name = matchCollection[0].Groups[1].Value;
+					float time = 0f;
+					float.TryParse(matchCollection[0].Groups[2].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out time);
+					int level = 0;
+					int.TryParse(matchCollection[0].Groups[3].Value, out level);
+					ScoreClientCommunication.SetGlobalScore(i, new ScoreEntry(name, time, level, matchCollection[0].Groups[4].Value, null));
 				}
 			}
 		}
@@ -510,31 +510,31 @@ public class ScoreClientCommunication : MonoBehaviour
 	internal List<ScoreEntry> GetTenBestScoresOverall(int level)
 	{
 		List<ScoreEntry> list = new List<ScoreEntry>(10);
-		int num = 1;
-		int num2 = 1;
+		int localPlace = 1;
+		int globalPlace = 1;
 		for (int i = 1; i < 11; i++)
 		{
-			ScoreEntry globalScore = ScoreClientCommunication.GetGlobalScore(level, num2);
-			ScoreEntry localScore = ScoreClientCommunication.GetLocalScore(level, num);
+			ScoreEntry globalScore = ScoreClientCommunication.GetGlobalScore(level, globalPlace);
+			ScoreEntry localScore = ScoreClientCommunication.GetLocalScore(level, localPlace);
 			if (globalScore.time < 0.001f && localScore.time < 0.001f)
 			{
-				num++;
-				num2++;
+				localPlace++;
+				globalPlace++;
 			}
 			else if (Mathf.Abs(localScore.time - globalScore.time) < 0.0001f && localScore.name == globalScore.name)
 			{
-				num++;
-				num2++;
+				localPlace++;
+				globalPlace++;
 				list.Add(localScore);
 			}
 			else if (localScore.time <= 0.001f || (localScore.time >= globalScore.time && globalScore.time >= 0.001f))
 			{
-				num2++;
+				globalPlace++;
 				list.Add(globalScore);
 			}
 			else
 			{
-				num++;
+				localPlace++;
 				list.Add(localScore);
 			}
 		}
