@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class ControlPoint
@@ -21,7 +20,7 @@ public class ControlPoint
 	{
 		get
 		{
-			return (Vector3)(this.parent.localToWorldMatrix * (Vector4)this.position) + this.parent.position;
+			return (Vector3)(this.parent.localToWorldMatrix * this.position) + this.parent.position;
 		}
 		set
 		{
@@ -33,7 +32,7 @@ public class ControlPoint
 	{
 		get
 		{
-			return (Vector3)(this.parent.localToWorldMatrix * (Vector4)this.changedPosition) + this.parent.position;
+			return (Vector3)(this.parent.localToWorldMatrix * this.changedPosition) + this.parent.position;
 		}
 		set
 		{
