@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class SpinALittle : MonoBehaviour
@@ -9,12 +8,12 @@ public class SpinALittle : MonoBehaviour
 	private void Awake()
 	{
 		this.t = base.transform;
-		this.offset *= UnityEngine.Random.value;
+		this.offset *= Random.value;
 	}
 
 	private void Update()
 	{
-		float num = Time.time + this.offset;
-		this.t.localRotation = Quaternion.AngleAxis(Mathf.Sin(num * 0.9f) * Mathf.Cos(num * 1.4f) * 50f, this.t.up) * Quaternion.AngleAxis(Mathf.Sin(num * 0.8f) * Mathf.Cos(num * 2f) * 20f, this.t.forward) * Quaternion.AngleAxis(Mathf.Sin(num * 0.7f) * Mathf.Cos(num * 1.3f) * 10f + 20f, this.t.right);
+		float phase = Time.time + this.offset;
+		this.t.localRotation = Quaternion.AngleAxis(Mathf.Sin(phase * 0.9f) * Mathf.Cos(phase * 1.4f) * 50f, this.t.up) * Quaternion.AngleAxis(Mathf.Sin(phase * 0.8f) * Mathf.Cos(phase * 2f) * 20f, this.t.forward) * Quaternion.AngleAxis(Mathf.Sin(phase * 0.7f) * Mathf.Cos(phase * 1.3f) * 10f + 20f, this.t.right);
 	}
 }
